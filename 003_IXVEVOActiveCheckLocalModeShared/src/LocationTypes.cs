@@ -1,0 +1,9 @@
+namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
+{
+    public enum LocationTypes
+    {
+        None,
+        Variable,
+        Text
+    }
+}
