@@ -467,7 +467,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                 case CheckForUpdateResult.UptodateVersionAlready:
                     LogHelper.LogMsg("ExclusionList component is already up-to-date.");
                     ReportProgressChanged("[5] - [Check for updates] - ExclusionList component is already up-to-date.", completed);
-                    ServiceFacade.LogUtil.LogMsg(string.Format("Line 590 -> CheckForUpdateResult.UptodateVersionAlready: {0}", currentWeight)); //HPIE-6903
+                    LogHelper.LogMsg(string.Format("Line 590 -> CheckForUpdateResult.UptodateVersionAlready: {0}", currentWeight)); //HPIE-6903
                     ResetProcessPoint(currentWeight);
                     break;
                 default:

@@ -1,0 +1,10 @@
+namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
+{
+    enum UpdateCategory
+    {
+        App,
+        Object,
+        Aclm,
+        HPAsset
+    }
+}
