@@ -113,7 +113,7 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
         }
 
         [Fact]
-        public void ObjectUpdateFetchesTheExclusionListAndTheObjectsOfGeneralUpdatesAndEnabledCycles()
+        public void ObjectUpdateFetchesTheExclusionListAndExtractsTheZipAndCabObjectsOfGeneralUpdatesAndEnabledCycles()
         {
             Run(false);
 
@@ -124,6 +124,9 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
             Assert.True(File.Exists(Home("ActiveCheck/Objects/Storage.obj")));
             Assert.False(File.Exists(Home("ActiveCheck/Objects/Network.obj")));
             Assert.False(File.Exists(Home("ActiveCheck/Objects/Registry.zip")));
+            Assert.Equal("boolean object 2.0.0.0\n", File.ReadAllText(Home("ActiveCheck/Objects/boolean.obj")));
+            Assert.Equal("boolean object notes\n", File.ReadAllText(Home("ActiveCheck/Objects/boolean.txt")));
+            Assert.False(File.Exists(Home("ActiveCheck/Objects/boolean.cab")));
             Assert.False(File.Exists(Home("ActiveCheck/HPActiveCheck.txt")));
             Assert.Equal("2.0.0.0", Reg(TestEnvironment.ActiveCheckKey, "Object_Version"));
             Assert.Equal("true", Reg(TestEnvironment.ActiveCheckKey, "ObjectsPresent"));
