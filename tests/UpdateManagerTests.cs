@@ -164,27 +164,36 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
             Assert.Contains("Connection to ACLM online server cannot be established.", File.ReadAllText(Home("ACLM.log")));
         }
 
-        [Fact]
-        public void CancelStopsTheUpdateAndRestoresFilesAndVersionsFromTheBackup()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ACancelOrAFailedStepRestoresFilesAndVersionsFromTheBackup(bool cancel)
         {
             File.WriteAllText(Home("ActiveCheck/HPActiveCheck.txt"), "1.5");
             File.WriteAllText(Home("ActiveCheck/ACLM.config"), "<configuration><VersionInfo><ActiveCheck>1.5.0.0</ActiveCheck></VersionInfo></configuration>");
             Registry.SetValue(TestEnvironment.ActiveCheckKey, "ActiveCheckVersion", "1.5.0.0");
+            if (!cancel)
+            {
+                // HPActiveCheck.zip is extracted, then HPAsset.zip turns out not to be a zip.
+                server.Replaced["hpapps/onlineDiag/App/HPAsset.zip"] = new byte[] { 1, 2, 3 };
+            }
 
             // HPActiveCheck.zip is in place when HPAsset.zip starts downloading: cancel then.
             Run(true, delegate(ACLMProgressChangedEventArgs e)
             {
-                if (e.Details.Contains("HPAsset.zip"))
+                if (cancel && e.Details.Contains("HPAsset.zip"))
                 {
                     Registry.SetValue(TestEnvironment.ActiveCheckKey, "Cancel", "true");
                 }
             });
 
-            Assert.True(completed.Cancelled);
+            Assert.Equal(cancel, completed.Cancelled);
+            Assert.Equal(cancel, completed.Error == null);
             Assert.Equal("1.5", File.ReadAllText(Home("ActiveCheck/HPActiveCheck.txt")));
             Assert.Equal("1.5.0.0", Reg(TestEnvironment.ActiveCheckKey, "ActiveCheckVersion"));
+            Assert.Equal("1.5.0.0", ConfigVersion("ActiveCheck"));
             Assert.False(File.Exists(Home("HPAsset/HPAsset.txt")));
-            Assert.False(File.Exists(Home("HPAsset/HPAsset.zip")));
+            Assert.Equal(!cancel, File.Exists(Home("HPAsset/HPAsset.zip")));
             Assert.False(File.Exists(Path.Combine(TestEnvironment.Temp, "ACLM/ACLM.zip")));
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -8,10 +9,12 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
 {
     /// <summary>
     /// Serves the update server stand-in (stubs/update-server) on 127.0.0.1, GET and HEAD, 404 for what it does not have.
+    /// A path in Replaced is served with the content given there instead.
     /// </summary>
     sealed class UpdateServer : IDisposable
     {
         internal static readonly string Folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "stubs/update-server");
+        internal readonly Dictionary<string, byte[]> Replaced = new Dictionary<string, byte[]>();
         readonly HttpListener listener = new HttpListener();
         internal readonly string Address;
 
@@ -40,9 +43,10 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
                 {
                     HttpListenerContext context = listener.GetContext();
                     string file = Path.Combine(Folder, context.Request.Url.AbsolutePath.TrimStart('/'));
-                    if (File.Exists(file))
+                    byte[] content;
+                    if (Replaced.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out content) || File.Exists(file))
                     {
-                        byte[] content = File.ReadAllBytes(file);
+                        content = content ?? File.ReadAllBytes(file);
                         context.Response.ContentLength64 = content.Length;
                         if (context.Request.HttpMethod == "GET")
                         {

@@ -105,7 +105,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
                     ReportCompleted(ref error);
 
-                    if (Cancelled)
+                    if (Cancelled || error != null)
                     {
                         Restore();
                     }

@@ -17,10 +17,18 @@ namespace IXVEVO.ActiveCheckLocalMode.ServiceFacade
 
         /// <summary>
         /// Extracts every entry of zipFileName into targetDirectory, overwriting what is there.
+        /// A file that is not a valid zip gives an IOException, as a failed extraction does in CabHelper.
         /// </summary>
         public static void ExtractZip(string zipFileName, string targetDirectory)
         {
-            new FastZip().ExtractZip(zipFileName, targetDirectory, null);
+            try
+            {
+                new FastZip().ExtractZip(zipFileName, targetDirectory, null);
+            }
+            catch (ZipException ex)
+            {
+                throw new IOException(string.Format("Failed to extract {0}: {1}", zipFileName, ex.Message), ex);
+            }
         }
     }
 }
