@@ -33,7 +33,7 @@ namespace IXVEVO.ActiveCheckLocalMode.ServiceFacade
         private static extern bool SetupIterateCabinet(string cabinetFile, uint reserved, PSP_FILE_CALLBACK msgHandler, uint context);
 
         /// <summary>
-        /// Extracts every file of cabFile into dir.
+        /// Extracts every file of cabFile into dir; a file that would land outside dir fails it with an IOException.
         /// </summary>
         public static void Extract(string cabFile, string dir)
         {
@@ -47,9 +47,11 @@ namespace IXVEVO.ActiveCheckLocalMode.ServiceFacade
                     if (context == (uint)SetupIterateCabinetAction.Extract)
                     {
                         FILE_IN_CABINET_INFO info = (FILE_IN_CABINET_INFO)Marshal.PtrToStructure(param1, typeof(FILE_IN_CABINET_INFO));
-                        info.FullTargetName = Path.Combine(dir, Marshal.PtrToStringAuto(info.NameInCabinet));
+                        info.FullTargetName = Path.GetFullPath(Path.Combine(dir, Marshal.PtrToStringAuto(info.NameInCabinet)));
                         Marshal.StructureToPtr(info, param1, false);
-                        result = (uint)FILEOP.FILEOP_DOIT;
+                        //A file whose name is rooted or climbs out of dir aborts the extraction.
+                        result = info.FullTargetName.StartsWith(Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal)
+                            ? (uint)FILEOP.FILEOP_DOIT : (uint)FILEOP.FILEOP_ABORT;
                     }
                 }
                 else if (notification == SPFILENOTIFY_FILEEXTRACTED)
