@@ -41,11 +41,11 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
   <ActiveCheckCycle Name='Network' Enabled='false'>
     <HPAssetRun Type='Standard'><InputINIFile>n.ini</InputINIFile><ResultFile Create='false'/></HPAssetRun>
   </ActiveCheckCycle>
-  <RegistryVariables><DIR>MellaDor\CPSS\ActiveCheck\InstallDir</DIR></RegistryVariables>
+  <RegistryVariables><!-- the install folder --><DIR>MellaDor\CPSS\ActiveCheck\InstallDir</DIR><!-- set by the installer --></RegistryVariables>
 </ActiveCheckDetection>");
 
             Assert.Equal("http://127.0.0.1:8000", detection.ServerName);
-            Assert.Equal("/opt/aclm", detection.RegistryVariables["DIR"]);
+            Assert.Equal("/opt/aclm", Assert.Single(detection.RegistryVariables).Value);
             Assert.Equal(2, detection.GeneralUpdates.Count);
             Assert.Equal("/opt/aclm/bin", detection.GeneralUpdates[0].Destination);
             Assert.False(detection.GeneralUpdates[1].RequireExtract);

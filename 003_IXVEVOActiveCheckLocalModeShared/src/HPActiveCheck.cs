@@ -262,7 +262,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
                         BadMasterConfigurationException.BadMasterConfigurationReason.MissingOrMoreThanOneRegistryVariables,
                         getXPath(acDetectionNode, MasterConstants.DotSlashRegistryVariablesConstant.Substring(1)));
                 }
-                foreach (XmlNode variableNode in registryVariablesList[0].ChildNodes)
+                foreach (XmlNode variableNode in registryVariablesList[0].SelectNodes("*"))
                 {
                     string regVal = RegistryHelper.ReadReg(variableNode.InnerText.Trim());
                     //Lang variable shouldn't be empty in Active Check
