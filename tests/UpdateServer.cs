@@ -42,9 +42,10 @@ namespace IXVEVO.ActiveCheckLocalMode.Tests
                 while (true)
                 {
                     HttpListenerContext context = listener.GetContext();
-                    string file = Path.Combine(Folder, context.Request.Url.AbsolutePath.TrimStart('/'));
+                    string path = context.Request.Url.AbsolutePath.TrimStart('/');
+                    string file = Path.Combine(Folder, path);
                     byte[] content;
-                    if (Replaced.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out content) || File.Exists(file))
+                    if (Replaced.TryGetValue(path, out content) || File.Exists(file))
                     {
                         content = content ?? File.ReadAllBytes(file);
                         context.Response.ContentLength64 = content.Length;

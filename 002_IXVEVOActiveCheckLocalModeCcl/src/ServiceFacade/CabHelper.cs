@@ -38,6 +38,7 @@ namespace IXVEVO.ActiveCheckLocalMode.ServiceFacade
         public static void Extract(string cabFile, string dir)
         {
             LogHelper.LogMsg(string.Format("[ Starting] Extract - extracting {0} to {1}", cabFile, dir));
+            string dirPrefix = Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             PSP_FILE_CALLBACK callback = delegate(uint context, uint notification, IntPtr param1, IntPtr param2)
             {
                 uint result = NO_ERROR;
@@ -50,7 +51,7 @@ namespace IXVEVO.ActiveCheckLocalMode.ServiceFacade
                         info.FullTargetName = Path.GetFullPath(Path.Combine(dir, Marshal.PtrToStringAuto(info.NameInCabinet)));
                         Marshal.StructureToPtr(info, param1, false);
                         //A file whose name is rooted or climbs out of dir aborts the extraction.
-                        result = info.FullTargetName.StartsWith(Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal)
+                        result = info.FullTargetName.StartsWith(dirPrefix, StringComparison.Ordinal)
                             ? (uint)FILEOP.FILEOP_DOIT : (uint)FILEOP.FILEOP_ABORT;
                     }
                 }
