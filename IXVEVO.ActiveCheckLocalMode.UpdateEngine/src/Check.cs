@@ -27,22 +27,22 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
         internal CheckForUpdateResult CheckForAclmUpdate()
         {
-            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", "ActiveCheckVersion", "ACLM_dotNET_Core");
+            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMCoreVersionConstant, LocalConstants.IniActiveCheckCoreConstant);
         }
 
         internal CheckForUpdateResult CheckForHPAssetUpdate()
         {
-            return CheckForUpdate("MellaDor\\CPSS\\HPAsset", "Version", "HPAsset");
+            return CheckForUpdate("MellaDor\\CPSS\\HPAsset", LocalConstants.RegHpAssetVersionConstant, LocalConstants.IniHPAssetConstant);
         }
 
         internal CheckForUpdateResult CheckForObjectUpdate()
         {
-            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", "Object_Version", "ActiveCheck_Object");
+            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMObjectVersionConstant, LocalConstants.IniActiveCheckObjectConstant);
         }
 
         internal CheckForUpdateResult CheckForExclusionListUpdate()
         {
-            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", "Exclusion_List", "Exclusion_List");
+            return CheckForUpdate("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMExclusionListConstant, LocalConstants.IniExclusionListConstant);
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                 {
                     //Download master catalog ini
                     WebHelper.DownloadFile(masterCatalogAddress, LocalConstants.TempMasterCatalogConstant);
-                    string remoteVersion = IniHelper.IniReadValue("CPSS_Catalog", iniKey, LocalConstants.TempMasterCatalogConstant);
+                    string remoteVersion = IniHelper.IniReadValue(LocalConstants.IniCPSSCatalogConstant, iniKey, LocalConstants.TempMasterCatalogConstant);
                     string localVersion = RegistryHelper.ReadReg(subKey, keyName);
                     localVersion = string.IsNullOrEmpty(localVersion) ? "1.0.0.0" : localVersion; //HPIE-5208 HPIE-4018
                     LogHelper.LogMsg(string.Format("[ Watching] CheckForUpdate with version: remote = {0}, local = {1}", remoteVersion, localVersion));

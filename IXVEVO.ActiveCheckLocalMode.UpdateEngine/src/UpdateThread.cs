@@ -84,7 +84,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                     //Prepare refresh list;
                     PrepareUpdate();
 
-                    check.MasterCatalogAddress = CombileFullPath(serverName, "hpapps", "CPSSMasterCatalog.ini");
+                    check.MasterCatalogAddress = CombileFullPath(serverName, "hpapps", LocalConstants.MasterCatalogFileConstant);
                     switch (category)
                     {
                         case UpdateCategory.Object:
@@ -160,7 +160,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                                 double rec = recvBytes;
                                 double ratio = rec / fileSize;
                                 int percentage = (int)(ratio * 100);
-                                ReportProgressChanged(string.Format("[5] - [Check for updates] - downloading file from {0} to {1}", address, fileName), percentage);
+                                ReportProgressChanged(string.Format(LocalConstants.HPSAScriptPhaseTwo + "downloading file from {0} to {1}", address, fileName), percentage);
                             }
                             sw.Flush();
                             sw.Close();
@@ -174,7 +174,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
             else
             {
                 LogHelper.LogMsg(string.Format("[  Aborted] Download - downloading file from {0} to {1} aborted as target file not exists on remote server.", address, fileName));
-                ReportProgressChanged(string.Format("[5] - [Check for updates] - downloading file from {0} to {1} skipped", address, fileName), completed);
+                ReportProgressChanged(string.Format(LocalConstants.HPSAScriptPhaseTwo + "downloading file from {0} to {1} skipped", address, fileName), completed);
             }
         }
 
@@ -234,7 +234,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
             switch (checkResult)
             {
                 case CheckForUpdateResult.NotConnected:
-                    LogHelper.LogErr("Connection to ACLM online server cannot be established.");
+                    LogHelper.LogErr(LocalConstants.NoInternetConnectionConstant);
                     break;
                 case CheckForUpdateResult.NewVersionFound:
                     try
@@ -248,7 +248,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                                     //update redigistry version;
                                     if (!Cancelled)
                                     {
-                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\HPAsset", "Version", IniHelper.IniReadValue("CPSS_Catalog", "HPAsset", LocalConstants.TempMasterCatalogConstant));
+                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\HPAsset", LocalConstants.RegHpAssetVersionConstant, IniHelper.IniReadValue(LocalConstants.IniCPSSCatalogConstant, LocalConstants.IniHPAssetConstant, LocalConstants.TempMasterCatalogConstant));
                                     }
                                 }
                                 break;
@@ -260,7 +260,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                                     //update redigistry version;
                                     if (!Cancelled)
                                     {
-                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "ActiveCheckVersion", IniHelper.IniReadValue("CPSS_Catalog", "ACLM_dotNET_Core", LocalConstants.TempMasterCatalogConstant));
+                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMCoreVersionConstant, IniHelper.IniReadValue(LocalConstants.IniCPSSCatalogConstant, LocalConstants.IniActiveCheckCoreConstant, LocalConstants.TempMasterCatalogConstant));
                                     }
                                 }
                                 break;
@@ -271,8 +271,8 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                                     //update redigistry version;
                                     if (!Cancelled)
                                     {
-                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "Object_Version", IniHelper.IniReadValue("CPSS_Catalog", "ActiveCheck_Object", LocalConstants.TempMasterCatalogConstant));
-                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "ObjectsPresent", "true");
+                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMObjectVersionConstant, IniHelper.IniReadValue(LocalConstants.IniCPSSCatalogConstant, LocalConstants.IniActiveCheckObjectConstant, LocalConstants.TempMasterCatalogConstant));
+                                        RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMObjectsPresentConstant, "true");
                                     }
                                 }
                                 break;
@@ -320,22 +320,22 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                     {
                         case UpdateCategory.HPAsset:
                             {
-                                LogHelper.LogMsg("HPAsset component is already up-to-date.");
-                                ReportProgressChanged("[5] - [Check for updates] - HPAsset component is already up-to-date.", completed);
+                                LogHelper.LogMsg(LocalConstants.HPAssetAlreadyUptodateVersionConstant);
+                                ReportProgressChanged(LocalConstants.HPSAScriptPhaseTwo + LocalConstants.HPAssetAlreadyUptodateVersionConstant, completed);
                                 ResetProcessPoint(currentWeight);
                             }
                             break;
                         case UpdateCategory.Aclm:
                             {
-                                LogHelper.LogMsg("Active Check Local Mode component is already up-to-date.");
-                                ReportProgressChanged("[5] - [Check for updates] - Active Check Local Mode component is already up-to-date.", completed);
+                                LogHelper.LogMsg(LocalConstants.AclmAlreadyUptodateVersionConstant);
+                                ReportProgressChanged(LocalConstants.HPSAScriptPhaseTwo + LocalConstants.AclmAlreadyUptodateVersionConstant, completed);
                                 ResetProcessPoint(currentWeight);
                             }
                             break;
                         case UpdateCategory.Object:
                             {
-                                LogHelper.LogMsg("Object component is already up-to-date.");
-                                ReportProgressChanged("[5] - [Check for updates] - Object component is already up-to-date.", completed * (updateList.Count - 1));
+                                LogHelper.LogMsg(LocalConstants.ObjectAlreadyUptodateVersionConstant);
+                                ReportProgressChanged(LocalConstants.HPSAScriptPhaseTwo + LocalConstants.ObjectAlreadyUptodateVersionConstant, completed * (updateList.Count - 1));
                                 ResetProcessPoint(currentWeight * updateList.Count);
                             }
                             break;
@@ -418,7 +418,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
             switch (checkResult)
             {
                 case CheckForUpdateResult.NotConnected:
-                    LogHelper.LogErr("Connection to ACLM online server cannot be established.");
+                    LogHelper.LogErr(LocalConstants.NoInternetConnectionConstant);
                     break;
                 case CheckForUpdateResult.NewVersionFound:
                     try
@@ -427,7 +427,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
                         if (!Cancelled)
                         {
-                            RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "Exclusion_List", IniHelper.IniReadValue("CPSS_Catalog", "Exclusion_List", LocalConstants.TempMasterCatalogConstant));
+                            RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMExclusionListConstant, IniHelper.IniReadValue(LocalConstants.IniCPSSCatalogConstant, LocalConstants.IniExclusionListConstant, LocalConstants.TempMasterCatalogConstant));
                         }
                     }
                     catch (WebException ex)
@@ -465,8 +465,8 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
                     break;
                 case CheckForUpdateResult.UptodateVersionAlready:
-                    LogHelper.LogMsg("ExclusionList component is already up-to-date.");
-                    ReportProgressChanged("[5] - [Check for updates] - ExclusionList component is already up-to-date.", completed);
+                    LogHelper.LogMsg(LocalConstants.ExclusionListAlreadyUptodateVersionConstant);
+                    ReportProgressChanged(LocalConstants.HPSAScriptPhaseTwo + LocalConstants.ExclusionListAlreadyUptodateVersionConstant, completed);
                     LogHelper.LogMsg(string.Format("Line 590 -> CheckForUpdateResult.UptodateVersionAlready: {0}", currentWeight)); //HPIE-6903
                     ResetProcessPoint(currentWeight);
                     break;
@@ -503,7 +503,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
         {
             if (string.Compare(RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", "Progress"), "0") == 0)
             {
-                this.ReportProgressChanged("[0] - [Active Check launch] - Preparing refresh file list.", 0);
+                this.ReportProgressChanged(LocalConstants.HPSAScriptPhaseOne + "Preparing refresh file list.", 0);
             }
 
             ActiveCheckDetection activeCheckDetection = ActiveCheckParser.ParseMasterConfiguration(PathHelper.Combine(ACLMConstants.ACLMHomeConstant, masterConfig));
@@ -573,7 +573,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
             if (string.Compare(RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", "Progress"), "0") == 0)
             {
-                this.ReportProgressChanged("[0] - [Active Check launch] - Completed Preparing refresh file list.", left);
+                this.ReportProgressChanged(LocalConstants.HPSAScriptPhaseOne + "Completed Preparing refresh file list.", left);
             }
         }
 
@@ -625,10 +625,10 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
             //Exclusion list
             if(!Cancelled)
             {
-                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ExclusionList", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", "Exclusion_List"));                
-                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ActiveCheck", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", "ActiveCheckVersion"));                
-                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "Object", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", "Object_Version"));                
-                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "HPAsset", RegistryHelper.ReadReg("MellaDor\\CPSS\\HPAsset", "Version"));                
+                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ExclusionList", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMExclusionListConstant));                
+                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ActiveCheck", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMCoreVersionConstant));                
+                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "Object", RegistryHelper.ReadReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMObjectVersionConstant));                
+                XmlHelper.SetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "HPAsset", RegistryHelper.ReadReg("MellaDor\\CPSS\\HPAsset", LocalConstants.RegHpAssetVersionConstant));                
             }
             
         }
@@ -643,23 +643,23 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
                 //Restore ExclusionList in registry;
                 string excString = XmlHelper.GetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ExclusionList");
-                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "Exclusion_List", excString);
-                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", "Exclusion_List", excString));
+                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMExclusionListConstant, excString);
+                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", LocalConstants.RegACLMExclusionListConstant, excString));
 
                 //Restore ActiveCheckVersion in registry;
                 string actVer = XmlHelper.GetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "ActiveCheck");
-                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "ActiveCheckVersion", actVer);
-                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", "ActiveCheckVersion", actVer));
+                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMCoreVersionConstant, actVer);
+                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", LocalConstants.RegACLMCoreVersionConstant, actVer));
 
                 //Restore Object_Version in registry;
                 string objVer = XmlHelper.GetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "Object");
-                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", "Object_Version", objVer);
-                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", "Object_Version", objVer));
+                RegistryHelper.WriteReg("MellaDor\\CPSS\\ActiveCheck", LocalConstants.RegACLMObjectVersionConstant, objVer);
+                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", LocalConstants.RegACLMObjectVersionConstant, objVer));
 
                 //Restore HPAsset Version in registry;
                 string assVer = XmlHelper.GetValue(ACLMConstants.ACLMConfigFileConstant, "VersionInfo", "HPAsset");
-                RegistryHelper.WriteReg("MellaDor\\CPSS\\HPAsset", "Version", assVer);
-                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", "Version", assVer));       
+                RegistryHelper.WriteReg("MellaDor\\CPSS\\HPAsset", LocalConstants.RegHpAssetVersionConstant, assVer);
+                LogHelper.LogMsg(string.Format("Restore registry: {0} with {1}", LocalConstants.RegHpAssetVersionConstant, assVer));       
             }
         }
 
