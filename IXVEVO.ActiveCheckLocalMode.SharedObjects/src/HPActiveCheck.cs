@@ -790,7 +790,6 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             TraceHelper.TraceMethodParameters(MethodInfo.GetCurrentMethod(), tmpNode);
             string xpath = "";
             int iNodeCount = 0;
-            CultureInfo culInfo = CultureInfo.InvariantCulture;
             if (tmpNode.Name == MasterConstants.ActiveCheckDetectionConstent)
             {
                 xpath = "/" + MasterConstants.ActiveCheckDetectionConstent;
@@ -818,7 +817,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
 
                             if (iNodeCount != 0)
                             {
-                                xpath = (getXPath(parent) + "/" + tmpNode.Name + "[" + Convert.ToString(iNodeCount, culInfo) + "]");
+                                xpath = (getXPath(parent) + "/" + tmpNode.Name + "[" + Convert.ToString(iNodeCount, CultureInfo.InvariantCulture) + "]");
                             }
                             else
                             {
@@ -853,9 +852,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
         /// <returns>the fully qualified xml path with postfix string.</returns>
         private static string getXPath(XmlNode tmpNode, string postFix)
         {
-            string xpath = "";
-            xpath = getXPath(tmpNode) + postFix;
-            return xpath;
+            return getXPath(tmpNode) + postFix;
         }
 
     }
@@ -883,7 +880,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             }
             set
             {
-                type = (HPAssetRunTypes)value;
+                type = value;
             }
         }
 
@@ -1328,7 +1325,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             }
             set
             {
-                type = (LocationTypes)value;
+                type = value;
             }
         }
 

@@ -614,10 +614,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
 
         private string GetFileName(string url)
         {
-            string result = "";
-            Uri uri = new Uri(url);
-            result = Path.GetFileName(uri.LocalPath);
-            return result;
+            return Path.GetFileName(new Uri(url).LocalPath);
         }
 
         private void SynchAllVersions()
