@@ -649,14 +649,14 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
         /// <exception cref="ArgumentOutOfRangeException">Parameter -Type</exception> 
         private static HPAssetRun ParseHPAssetRunNode(XmlNode hpAssetRunNode)
         {
-            HPAssetRun hpAssteRun = new HPAssetRun();
+            HPAssetRun hpAssetRun = new HPAssetRun();
             XmlAttribute tmpNode = hpAssetRunNode.Attributes[MasterConstants.TypeConstant];
             #region /ActiveCheckDetection/ActiveCheckCycle/HPAssetRun/@Type
             if (tmpNode != null && !string.IsNullOrEmpty(tmpNode.Value.Trim()))
             {
                 try
                 {
-                    hpAssteRun.ParseType(tmpNode.Value.Trim());
+                    hpAssetRun.ParseType(tmpNode.Value.Trim());
                 }
                 catch
                 {
@@ -677,7 +677,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             tmpNode = hpAssetRunNode.Attributes[MasterConstants.DescriptionConstant];
             if (tmpNode != null && !string.IsNullOrEmpty(tmpNode.Value.Trim()))
             {
-                hpAssteRun.Description = tmpNode.Value.Trim();
+                hpAssetRun.Description = tmpNode.Value.Trim();
             }
             #endregion
 
@@ -688,7 +688,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             {
                 try
                 {
-                    hpAssteRun.Lite = bool.Parse(tmpNode.Value.Trim());
+                    hpAssetRun.Lite = bool.Parse(tmpNode.Value.Trim());
                 }
                 catch
                 {
@@ -706,7 +706,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             {
                 try
                 {
-                    hpAssteRun.Enabled = bool.Parse(tmpNode.Value.Trim());
+                    hpAssetRun.Enabled = bool.Parse(tmpNode.Value.Trim());
                 }
                 catch
                 {
@@ -724,7 +724,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
                     BadMasterConfigurationException.BadMasterConfigurationReason.MissingOrMoreThanOneInputINIFile,
                     getXPath(hpAssetRunNode, MasterConstants.DotSlashInputINIFileConstant.Substring(1)));
             }
-            hpAssteRun.InputINIFile = inputINIFileList[0].InnerText.Trim();
+            hpAssetRun.InputINIFile = inputINIFileList[0].InnerText.Trim();
 
             XmlNodeList resultFileList = hpAssetRunNode.SelectNodes(MasterConstants.DotSlashResultFileConstant);
             if (resultFileList.Count != 1)
@@ -738,7 +738,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             {
                 try
                 {
-                    hpAssteRun.ResultFileCreated = bool.Parse(createNode.Value.Trim());
+                    hpAssetRun.ResultFileCreated = bool.Parse(createNode.Value.Trim());
                 }
                 catch
                 {
@@ -755,18 +755,18 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
             }
             if (!string.IsNullOrEmpty(resultFileList[0].InnerText))
             {
-                if (hpAssteRun.ResultFileCreated)
+                if (hpAssetRun.ResultFileCreated)
                 {
-                    hpAssteRun.ResultFile = resultFileList[0].InnerText.Trim();
+                    hpAssetRun.ResultFile = resultFileList[0].InnerText.Trim();
                 }
                 else
                 {
-                    hpAssteRun.ResultFile = string.Empty;
+                    hpAssetRun.ResultFile = string.Empty;
                 }
             }
-            else if (!hpAssteRun.ResultFileCreated)
+            else if (!hpAssetRun.ResultFileCreated)
             {
-                hpAssteRun.ResultFile = string.Empty;
+                hpAssetRun.ResultFile = string.Empty;
             }
             else
             {
@@ -775,7 +775,7 @@ namespace IXVEVO.ActiveCheckLocalMode.SharedObjects
                     getXPath(hpAssetRunNode, MasterConstants.DotSlashResultFileConstant.Substring(1)));
             }
 
-            return hpAssteRun;
+            return hpAssetRun;
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
                     //Prepare refresh list;
                     PrepareUpdate();
 
-                    check.MasterCatalogAddress = CombileFullPath(serverName, "hpapps", LocalConstants.MasterCatalogFileConstant);
+                    check.MasterCatalogAddress = CombineFullPath(serverName, "hpapps", LocalConstants.MasterCatalogFileConstant);
                     switch (category)
                     {
                         case UpdateCategory.Object:
@@ -373,10 +373,10 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
         {
             LogHelper.LogMsg(string.Format("[ Starting] Update - Running Update: " + ent.ServerLocation + "/" + ent.Name));
 
-            string address = CombileFullPath(serverName, serverHomeFolder , ent.ServerLocation, ent.Name);
+            string address = CombineFullPath(serverName, serverHomeFolder , ent.ServerLocation, ent.Name);
             if (ent.FailOver && WebHelper.GetRemoteFileSize(address) <= 0)
             {
-                address = CombileFullPath(serverName, serverHomeFolder, ent.FailOverUri);
+                address = CombineFullPath(serverName, serverHomeFolder, ent.FailOverUri);
             }
             string fileName = PathHelper.Combine(ent.Destination, GetFileName(address));
 
@@ -597,7 +597,7 @@ namespace IXVEVO.ActiveCheckLocalMode.UpdateEngine
             }
         }
 
-        private string CombileFullPath(string parentPath, params string[] list)
+        private string CombineFullPath(string parentPath, params string[] list)
         {
             string path = "";
             string tmpPath = PathHelper.Combine(list);
